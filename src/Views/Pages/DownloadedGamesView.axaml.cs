@@ -1,5 +1,5 @@
 using QSideloader.ViewModels;
-using Avalonia.ReactiveUI;
+using ReactiveUI.Avalonia;
 
 namespace QSideloader.Views.Pages
 {

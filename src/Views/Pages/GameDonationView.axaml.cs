@@ -1,4 +1,4 @@
-using Avalonia.ReactiveUI;
+using ReactiveUI.Avalonia;
 using QSideloader.ViewModels;
 
 namespace QSideloader.Views.Pages;
