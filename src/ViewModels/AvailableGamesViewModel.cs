@@ -11,11 +11,9 @@ namespace QSideloader.ViewModels;
 
 public class AvailableGamesViewModel : DeviceViewModelBase
 {
-    private bool _isBusy;
-
     public AvailableGamesViewModel()
     {
-        Refresh = ReactiveCommand.CreateFromTask(RefreshAsync);
+        Refresh = CreateBusyCommand(RefreshAsync);
         UpdateInstalledStatus = ReactiveCommand.CreateFromTask(UpdateInstalledStatusAsync);
         ((ICommand)Refresh).Execute(null);
     }
@@ -23,32 +21,18 @@ public class AvailableGamesViewModel : DeviceViewModelBase
     /// <summary>The mirror's games.</summary>
     public ObservableCollection<Game> AvailableGames { get; } = new();
 
-    public bool IsBusy
-    {
-        get => _isBusy;
-        set => this.RaiseAndSetIfChanged(ref _isBusy, value);
-    }
-
     public ReactiveCommand<RxVoid, RxVoid> Refresh { get; }
     public ReactiveCommand<RxVoid, RxVoid> UpdateInstalledStatus { get; }
 
     /// <summary>Reads the mirror's game list with thumbnails, then marks the games installed on the headset.</summary>
     public async Task RefreshAsync()
     {
-        IsBusy = true;
-        try
-        {
-            var games = await DownloaderService.Instance.GetGameListAsync();
-            await DownloaderService.Instance.DownloadThumbnailsAsync(games);
-            AvailableGames.Clear();
-            foreach (var game in games)
-                AvailableGames.Add(game);
-            await UpdateInstalledStatusAsync();
-        }
-        finally
-        {
-            IsBusy = false;
-        }
+        var games = await DownloaderService.Instance.GetGameListAsync();
+        await DownloaderService.Instance.DownloadThumbnailsAsync(games);
+        AvailableGames.Clear();
+        foreach (var game in games)
+            AvailableGames.Add(game);
+        await UpdateInstalledStatusAsync();
     }
 
     /// <summary>Sets each game's IsInstalled from the headset's installed packages.</summary>

@@ -1,6 +1,9 @@
+using System;
+using System.Threading.Tasks;
 using Avalonia.Threading;
 using QSideloader.Services;
 using ReactiveUI;
+using ReactiveUI.Primitives;
 
 namespace QSideloader.ViewModels;
 
@@ -9,6 +12,7 @@ namespace QSideloader.ViewModels;
 /// </summary>
 public abstract class DeviceViewModelBase : ReactiveObject
 {
+    private bool _isBusy;
     private bool _isDeviceConnected;
 
     protected DeviceViewModelBase()
@@ -27,6 +31,27 @@ public abstract class DeviceViewModelBase : ReactiveObject
         get => _isDeviceConnected;
         private set => this.RaiseAndSetIfChanged(ref _isDeviceConnected, value);
     }
+
+    public bool IsBusy
+    {
+        get => _isBusy;
+        set => this.RaiseAndSetIfChanged(ref _isBusy, value);
+    }
+
+    /// <summary>A command that sets IsBusy while it works.</summary>
+    protected ReactiveCommand<RxVoid, RxVoid> CreateBusyCommand(Func<Task> work) =>
+        ReactiveCommand.CreateFromTask(async () =>
+        {
+            IsBusy = true;
+            try
+            {
+                await work();
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+        });
 
     /// <summary>Runs on the UI thread each time a device connects.</summary>
     protected virtual void OnDeviceConnected()

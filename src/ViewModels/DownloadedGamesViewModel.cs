@@ -1,4 +1,3 @@
-using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
@@ -13,40 +12,19 @@ namespace QSideloader.ViewModels;
 
 public class DownloadedGamesViewModel : DeviceViewModelBase
 {
-    private bool _isBusy;
-
     public DownloadedGamesViewModel()
     {
-        Install = ReactiveCommand.CreateFromTask(() => WhileBusyAsync(InstallSelectedAsync));
-        Delete = ReactiveCommand.CreateFromTask(() => WhileBusyAsync(DeleteSelectedAsync));
-        Refresh = ReactiveCommand.CreateFromTask(() => WhileBusyAsync(RefreshAsync));
+        Install = CreateBusyCommand(InstallSelectedAsync);
+        Delete = CreateBusyCommand(DeleteSelectedAsync);
+        Refresh = CreateBusyCommand(RefreshAsync);
         ((ICommand)Refresh).Execute(null);
     }
 
     public ObservableCollection<DownloadedGame> DownloadedGames { get; } = new();
 
-    public bool IsBusy
-    {
-        get => _isBusy;
-        set => this.RaiseAndSetIfChanged(ref _isBusy, value);
-    }
-
     public ReactiveCommand<RxVoid, RxVoid> Install { get; }
     public ReactiveCommand<RxVoid, RxVoid> Delete { get; }
     public ReactiveCommand<RxVoid, RxVoid> Refresh { get; }
-
-    private async Task WhileBusyAsync(Func<Task> work)
-    {
-        IsBusy = true;
-        try
-        {
-            await work();
-        }
-        finally
-        {
-            IsBusy = false;
-        }
-    }
 
     /// <summary>
     /// Scans DownloadsLocation: one DownloadedGame per release folder, matched to the game list by release name.
