@@ -33,8 +33,8 @@ public class InstalledAppsViewModel : DeviceViewModelBase
         GetInstalledApps = ReactiveCommand.CreateFromTask<string?>(rescan => GetInstalledAppsAsync(rescan == bool.TrueString));
         DonateSelected = ReactiveCommand.CreateFromTask(() =>
             DonateAsync(DisplayedInstalledApps.Where(a => a.IsSelected).ToList()));
-        DonateAllGames = ReactiveCommand.CreateFromTask(() => DonateAsync(DisplayedInstalledApps
-            .Where(a => a.DonationStatus == Resources.NewApp || a.DonationStatus == Resources.NewVersion).ToList()));
+        DonateAllGames = ReactiveCommand.CreateFromTask(() =>
+            DonateAsync(DisplayedInstalledApps.Where(IsWorthDonating).ToList()));
         IgnoreSelected = ReactiveCommand.Create(IgnoreSelectedApps);
         ShowTokenUploadDialog = ReactiveCommand.CreateFromTask(ShowTokenUploadDialogAsync);
     }
@@ -105,6 +105,9 @@ public class InstalledAppsViewModel : DeviceViewModelBase
         return releases.All(g => app.VersionCode > g.VersionCode) ? Resources.NewVersion : Resources.UpToDate;
     }
 
+    private static bool IsWorthDonating(InstalledApp app) =>
+        app.DonationStatus == Resources.NewApp || app.DonationStatus == Resources.NewVersion;
+
     /// <summary>Sets the donation statuses and shows the apps worth donating, or all of them with ShowHidden.</summary>
     private void UpdateDisplayedApps()
     {
@@ -119,7 +122,7 @@ public class InstalledAppsViewModel : DeviceViewModelBase
             }
 
             app.DonationStatus = GetDonationStatus(app);
-            if (ShowHidden || app.DonationStatus == Resources.NewApp || app.DonationStatus == Resources.NewVersion)
+            if (ShowHidden || IsWorthDonating(app))
                 DisplayedInstalledApps.Add(app);
         }
     }
@@ -131,23 +134,11 @@ public class InstalledAppsViewModel : DeviceViewModelBase
     {
         foreach (var app in apps)
         {
-            var workFolder = Directory.CreateTempSubdirectory();
-            try
-            {
-                var appFolder = workFolder.CreateSubdirectory("app").FullName;
-                await AdbService.Instance.PullAppAsync(app.PackageName, appFolder);
-                var archiveName = string.Join("_",
-                    $"{app.AppName} v{app.VersionCode} {app.PackageName}.zip".Split(Path.GetInvalidFileNameChars()));
-                var archive = Path.Combine(workFolder.FullName, archiveName);
-                ZipFile.CreateFromDirectory(appFolder, archive);
-                await DownloaderService.Instance.UploadAsync(archive);
-                Settings.Instance.DonatedPackages[app.PackageName] = app.VersionCode;
-                Settings.Instance.Save();
-            }
-            finally
-            {
-                workFolder.Delete(true);
-            }
+            var archiveName = string.Join("_",
+                $"{app.AppName} v{app.VersionCode} {app.PackageName}.zip".Split(Path.GetInvalidFileNameChars()));
+            await UploadArchiveAsync(archiveName, folder => AdbService.Instance.PullAppAsync(app.PackageName, folder));
+            Settings.Instance.DonatedPackages[app.PackageName] = app.VersionCode;
+            Settings.Instance.Save();
         }
 
         UpdateDisplayedApps();
@@ -186,15 +177,22 @@ public class InstalledAppsViewModel : DeviceViewModelBase
     }
 
     /// <summary>Pulls the account token from the headset and uploads it, with the donor's name, in one archive.</summary>
-    public async Task UploadAccountTokenAsync(string donorName)
+    public Task UploadAccountTokenAsync(string donorName) =>
+        UploadArchiveAsync($"AccountToken_{DateTime.UtcNow:yyyyMMddHHmmss}.zip", async folder =>
+        {
+            await AdbService.Instance.PullAccountTokenAsync(Path.Combine(folder, "token"));
+            await File.WriteAllTextAsync(Path.Combine(folder, "donor.txt"), donorName);
+        });
+
+    /// <summary>Fills a temporary folder, zips it into one archive and uploads that to UploadRemote.</summary>
+    private static async Task UploadArchiveAsync(string archiveName, Func<string, Task> fillFolder)
     {
         var workFolder = Directory.CreateTempSubdirectory();
         try
         {
-            var contentFolder = workFolder.CreateSubdirectory("token").FullName;
-            await AdbService.Instance.PullAccountTokenAsync(Path.Combine(contentFolder, "token"));
-            await File.WriteAllTextAsync(Path.Combine(contentFolder, "donor.txt"), donorName);
-            var archive = Path.Combine(workFolder.FullName, $"AccountToken_{DateTime.UtcNow:yyyyMMddHHmmss}.zip");
+            var contentFolder = workFolder.CreateSubdirectory("content").FullName;
+            await fillFolder(contentFolder);
+            var archive = Path.Combine(workFolder.FullName, archiveName);
             ZipFile.CreateFromDirectory(contentFolder, archive);
             await DownloaderService.Instance.UploadAsync(archive);
         }
