@@ -1,9 +1,9 @@
 using System.IO;
-using ReactiveUI.Primitives;
 using System.Threading.Tasks;
 using QSideloader.Services;
 using QSideloader.Views;
 using ReactiveUI;
+using ReactiveUI.Primitives;
 
 namespace QSideloader.Models;
 

@@ -1,11 +1,11 @@
 using System.Collections.ObjectModel;
 using System.Linq;
-using ReactiveUI.Primitives;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using QSideloader.Models;
 using QSideloader.Services;
 using ReactiveUI;
+using ReactiveUI.Primitives;
 
 namespace QSideloader.ViewModels;
 

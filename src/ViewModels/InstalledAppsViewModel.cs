@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using ReactiveUI.Primitives;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Avalonia.Controls;
@@ -13,6 +12,7 @@ using QSideloader.Models;
 using QSideloader.Properties;
 using QSideloader.Services;
 using ReactiveUI;
+using ReactiveUI.Primitives;
 
 namespace QSideloader.ViewModels;
 
